@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text.Json;
 using System.Threading;
 using System.Windows;
@@ -103,6 +104,17 @@ public static class Phone
                 break;
             case "activate":
                 PhoneApplicationService.Current.Activate();
+                break;
+            case "agent":
+                // As the phone does on the PeriodicTask's schedule: the agent that the manifest names.
+                var task = ScheduledActionService.GetActions<PeriodicTask>().FirstOrDefault();
+                if (task == null)
+                {
+                    Console.WriteLine("No background agent is scheduled");
+                    break;
+                }
+                var agent = manifest.Descendants("BackgroundServiceAgent").First();
+                ((ScheduledTaskAgent)Assembly.Load(agent.Attribute("Source").Value).CreateInstance(agent.Attribute("Type").Value)).OnInvoke(task);
                 break;
             default:
                 Console.WriteLine("Unknown command: " + command);
