@@ -44,9 +44,9 @@ namespace DrateDor
             lock (@lock)
             {
                 messages.Enqueue(msg);
-                // Called on every enqueue, and isShowingMessages is not checked first, so a second
-                // message can open a prompt while another is still visible.
-                DoShowMessages();
+                // While a prompt is showing, its Completed handler shows the next message.
+                if (!isShowingMessages)
+                    DoShowMessages();
             }
         }
 
@@ -61,7 +61,8 @@ namespace DrateDor
             lock (@lock)
             {
                 messages.Enqueue(msg);
-                DoShowMessages();
+                if (!isShowingMessages)
+                    DoShowMessages();
             }
         }
 
@@ -86,15 +87,10 @@ namespace DrateDor
                 }
                 prompt.Title = msg.Title;
                 prompt.Message = msg.Text;
-                // The flag is cleared before the handler runs so a handler that queues a new
-                // message is not blocked.
+                // The flag stays set while the handler runs, so a message that the handler queues
+                // waits its turn.
                 prompt.Completed += new EventHandler<PopUpEventArgs<string, PopUpResult>>((sender, e) =>
                 {
-                    lock (@lock)
-                    {
-                        isShowingMessages = false;
-                    }
-
                     if (msg is Information && (msg as Information).Handler != null)
                     {
                         (msg as Information).Handler();

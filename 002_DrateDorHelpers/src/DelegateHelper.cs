@@ -32,15 +32,19 @@ namespace DrateDor.Helpers {
         public static void InvokeLocked (this Action action, string lockName, int wait) {
             Mutex mutex = new Mutex (false, lockName);
 
+            bool acquired = false;
+
             try {
-                // The WaitOne result is ignored, so the action runs after the timeout even without
-                // the lock, and ReleaseMutex then runs on a mutex this thread may not hold.
-                mutex.WaitOne (wait);
+                // The action runs after the timeout even without the lock; only a lock that was
+                // acquired is released.
+                acquired = mutex.WaitOne (wait);
 
                 action ();
             }
             finally {
-                mutex.ReleaseMutex ();
+                if (acquired) {
+                    mutex.ReleaseMutex ();
+                }
             }
         }
 
@@ -60,14 +64,18 @@ namespace DrateDor.Helpers {
         public static T InvokeLocked<T> (this Func<T> func, string lockName, int wait) {
             Mutex mutex = new Mutex (false, lockName);
 
+            bool acquired = false;
+
             try {
                 // As in the Action overload, the func runs whether or not the wait succeeded.
-                mutex.WaitOne (wait);
+                acquired = mutex.WaitOne (wait);
 
                 return func ();
             }
             finally {
-                mutex.ReleaseMutex ();
+                if (acquired) {
+                    mutex.ReleaseMutex ();
+                }
             }
         }
     }

@@ -8,9 +8,8 @@ using Microsoft.Phone.Shell;
 namespace DrateDor.Helpers {
     public static class LiveTileHelper {
         public static void UpdateLiveTile () {
-            // First throws when there are no active tiles, so the null check below is never
-            // reached that way; the first active tile is the application tile.
-            var TileToFind = ShellTile.ActiveTiles.First ();
+            // The first active tile is the application tile; without one there is nothing to update.
+            var TileToFind = ShellTile.ActiveTiles.FirstOrDefault ();
 
             if (TileToFind == null) {
                 return;
@@ -103,9 +102,9 @@ namespace DrateDor.Helpers {
             using (IsolatedStorageFile userStore = IsolatedStorageFile.GetUserStoreForApplication ()) {
                 // Tile images must lie under Shared/ShellContent for the tile to load them through
                 // isostore.
-                if (!userStore.DirectoryExists ("Shared\\ShellContent")) {
+                if (!userStore.DirectoryExists ("Shared/ShellContent")) {
                     // Create isolated store sub-directory for tile images
-                    userStore.CreateDirectory ("Shared\\ShellContent");
+                    userStore.CreateDirectory ("Shared/ShellContent");
                 }else { 
                     if (userStore.FileExists ("Shared/ShellContent/" + fileName)) {
                         // Deleting first keeps OpenOrCreate from leaving old bytes past the end of
@@ -114,7 +113,7 @@ namespace DrateDor.Helpers {
                     }
                 }
 
-                using (IsolatedStorageFileStream bitmapFile = userStore.OpenFile ("Shared\\ShellContent\\" + fileName, System.IO.FileMode.OpenOrCreate)) {
+                using (IsolatedStorageFileStream bitmapFile = userStore.OpenFile ("Shared/ShellContent/" + fileName, System.IO.FileMode.OpenOrCreate)) {
                     // Quality 100, written at 173x173, the size of the tile canvas built above.
                     bitmap.SaveJpeg (bitmapFile, 173, 173, 0, 100);
                 }
