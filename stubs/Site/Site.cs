@@ -25,12 +25,12 @@ public static class Site
         Task.Run(async () =>
         {
             while (true)
-                Serve(await listener.AcceptTcpClientAsync());
+                _ = Serve(await listener.AcceptTcpClientAsync());
         });
         return ((IPEndPoint)listener.LocalEndpoint).Port;
     }
 
-    static async void Serve(TcpClient client)
+    static async Task Serve(TcpClient client)
     {
         using (client)
         using (var stream = client.GetStream())
