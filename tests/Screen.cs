@@ -13,18 +13,26 @@ namespace DrateDor.Tests
     static class Screen
     {
         static readonly StringWriter output = new StringWriter();
+        static readonly TextWriter screen = TextWriter.Synchronized(output);
 
         static Screen()
         {
             HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + Site.Start(0));
-            Console.SetOut(TextWriter.Synchronized(output));
+            Console.SetOut(screen);
         }
 
-        public static string Text => output.ToString();
+        public static string Text
+        {
+            get
+            {
+                lock (screen)
+                    return output.ToString();
+            }
+        }
 
         public static void Clear()
         {
-            lock (output)
+            lock (screen)
                 output.GetStringBuilder().Clear();
         }
 
