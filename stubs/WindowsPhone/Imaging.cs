@@ -107,7 +107,7 @@ namespace System.Windows.Media.Imaging
         /// <summary>Encodes the bitmap as a JPEG of the given size and quality; orientation is not used.</summary>
         public static void SaveJpeg(this WriteableBitmap bitmap, Stream targetStream, int targetWidth, int targetHeight, int orientation, int quality)
         {
-            using (var sized = bitmap.bitmap.Resize(new SKImageInfo(targetWidth, targetHeight), new SKSamplingOptions(SKFilterMode.Linear)))
+            using (var sized = bitmap.Resize(targetWidth, targetHeight, WriteableBitmapExtensions.Interpolation.Bilinear).bitmap)
                 sized.Encode(targetStream, SKEncodedImageFormat.Jpeg, quality);
         }
     }

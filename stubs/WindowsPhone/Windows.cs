@@ -80,9 +80,9 @@ namespace System.Windows
                 var parts = child.Name.LocalName.Split('.');
                 var values = parts.Length == 1 ? new[] { child } : child.Elements();
                 var name = parts.Length == 2 ? parts[1] : target.GetType().GetProperty("Children") != null ? "Children" : "Content";
+                var property = target.GetType().GetProperty(name);
                 foreach (var value in values.Select(e => Build(Activator.CreateInstance(Resolve(e.Name)), e, component)))
                 {
-                    var property = target.GetType().GetProperty(name);
                     if (property == null)
                         Resolve(XName.Get(parts[0], child.Name.NamespaceName)).GetMethod("Set" + name).Invoke(null, new[] { target, value });
                     else if (property.GetValue(target) is IList list)
