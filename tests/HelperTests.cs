@@ -36,7 +36,7 @@ namespace DrateDor.Tests
         }
 
         [Fact]
-        public void Invoke_locked_keeps_threads_apart_and_a_timed_wait_gives_up_without_throwing()
+        public void Invoke_locked_keeps_threads_apart_and_a_timed_wait_gives_up_without_running_or_throwing()
         {
             var inside = 0;
             var overlapped = false;
@@ -64,8 +64,9 @@ namespace DrateDor.Tests
             })).InvokeLocked("DrateDor.Tests"));
             holder.Start();
             held.Wait();
-            ((Action)(() => { })).InvokeLocked("DrateDor.Tests", 10);
-            Assert.Equal(1, ((Func<int>)(() => 1)).InvokeLocked("DrateDor.Tests", 10));
+            ((Action)(() => overlapped = true)).InvokeLocked("DrateDor.Tests", 10);
+            Assert.Equal(0, ((Func<int>)(() => 1)).InvokeLocked("DrateDor.Tests", 10));
+            Assert.False(overlapped);
             release.Set();
             holder.Join();
         }

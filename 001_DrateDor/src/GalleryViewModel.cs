@@ -52,12 +52,19 @@ namespace DrateDor
                         }
                         catch
                         {
+                            ShowLoadError();
                         }
                     });
                 }, (error) =>
                 {
+                    Deployment.Current.Dispatcher.BeginInvoke(ShowLoadError);
                 });
             }
+        }
+
+        private static void ShowLoadError()
+        {
+            MessageBox.Show("It is not possible to retrieve the pictures from the gallery at the moment. Sorry for the inconvenience.", "Gallery unavailable", MessageBoxButton.OK);
         }
     }
 

@@ -17,7 +17,7 @@ namespace DrateDor.Helpers {
 
         public static void InvokeLocked (this Action action, string lockName) {
             // A named mutex, so callers passing the same lockName share one lock.
-            Mutex mutex = new Mutex (false, lockName);
+            using Mutex mutex = new Mutex (false, lockName);
 
             try {
                 mutex.WaitOne ();
@@ -30,16 +30,18 @@ namespace DrateDor.Helpers {
         }
 
         public static void InvokeLocked (this Action action, string lockName, int wait) {
-            Mutex mutex = new Mutex (false, lockName);
+            using Mutex mutex = new Mutex (false, lockName);
 
             bool acquired = false;
 
             try {
-                // The action runs after the timeout even without the lock; only a lock that was
+                // After the timeout the action is not run without the lock; only a lock that was
                 // acquired is released.
                 acquired = mutex.WaitOne (wait);
 
-                action ();
+                if (acquired) {
+                    action ();
+                }
             }
             finally {
                 if (acquired) {
@@ -49,7 +51,7 @@ namespace DrateDor.Helpers {
         }
 
         public static T InvokeLocked<T> (this Func<T> func, string lockName) {
-            Mutex mutex = new Mutex (false, lockName);
+            using Mutex mutex = new Mutex (false, lockName);
 
             try {
                 mutex.WaitOne ();
@@ -62,15 +64,15 @@ namespace DrateDor.Helpers {
         }
 
         public static T InvokeLocked<T> (this Func<T> func, string lockName, int wait) {
-            Mutex mutex = new Mutex (false, lockName);
+            using Mutex mutex = new Mutex (false, lockName);
 
             bool acquired = false;
 
             try {
-                // As in the Action overload, the func runs whether or not the wait succeeded.
+                // As in the Action overload, the func runs only with the lock; else default(T).
                 acquired = mutex.WaitOne (wait);
 
-                return func ();
+                return acquired ? func () : default (T);
             }
             finally {
                 if (acquired) {
