@@ -36,18 +36,18 @@ namespace DrateDor.Helpers {
                     try {
                         GalleryModel gallery = new GalleryModel ();
 
-                        var giviewModels = from image in args.Document.DocumentNode.Descendants ("img")
-                                           select new GalleryItemModel {
-                                               // Every img element on the page becomes an item; src
-                                               // is appended to the site address as is, so only
-                                               // site-relative paths give a usable URL.
-                                               Path = baseAddress + image.GetAttributeValue("src",string.Empty),
-                                               Title = image.GetAttributeValue("title", string.Empty)
-                                           };
+                        var items = from image in args.Document.DocumentNode.Descendants ("img")
+                                    select new GalleryItemModel {
+                                        // Every img element on the page becomes an item; src
+                                        // is appended to the site address as is, so only
+                                        // site-relative paths give a usable URL.
+                                        Path = baseAddress + image.GetAttributeValue("src",string.Empty),
+                                        Title = image.GetAttributeValue("title", string.Empty)
+                                    };
 
                         gallery.Items.Clear ();
                         // ToList runs the query once, so the document is walked a single time.
-                        giviewModels.ToList ().ForEach (givm => gallery.Items.Add (givm));
+                        items.ToList ().ForEach (item => gallery.Items.Add (item));
 
                         if (resultHandler != null) {
                             resultHandler (gallery);

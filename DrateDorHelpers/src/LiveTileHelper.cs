@@ -53,28 +53,28 @@ namespace DrateDor.Helpers {
                 
                 bitmapImage.ImageOpened += (sender, e) => {
                     try {
-                        var keepAspectRatioCommonDiv = System.Math.Max (bitmapImage.PixelWidth, bitmapImage.PixelHeight);
+                        var longerSide = System.Math.Max (bitmapImage.PixelWidth, bitmapImage.PixelHeight);
 
                         // Scales the longer side to 173 pixels: a 346x200 picture gives factor 2
                         // and 173x100.
-                        var factor = ((decimal)keepAspectRatioCommonDiv) / ((decimal)173);
-                        var newWidth1 = decimal.ToInt32 ((decimal)bitmapImage.PixelWidth / factor);
-                        var newHeight1 = decimal.ToInt32 ((decimal)bitmapImage.PixelHeight / factor);
+                        var factor = (decimal)longerSide / 173;
+                        var newWidth = decimal.ToInt32 (bitmapImage.PixelWidth / factor);
+                        var newHeight = decimal.ToInt32 (bitmapImage.PixelHeight / factor);
 
 
                         var rawBitmap = new WriteableBitmap (bitmapImage);
-                        var toResizedBitmap = rawBitmap.Resize (newWidth1, newHeight1, WriteableBitmapExtensions.Interpolation.Bilinear);
+                        var resizedBitmap = rawBitmap.Resize (newWidth, newHeight, WriteableBitmapExtensions.Interpolation.Bilinear);
 
-                        // Centers horizontally only; a tall picture keeps its top edge at 0 and
+                        // Centers horizontally only; a wide picture keeps its top edge at 0 and
                         // the bottom stays empty.
-                        var zeroX = (173 - newWidth1) / 2;
+                        var offsetX = (173 - newWidth) / 2;
 
-                        var drawTarget = new Rect (0, 0, newWidth1, newHeight1);
-                        var toFirstClearedTile = new WriteableBitmap (173, 173);
+                        var sourceRect = new Rect (0, 0, newWidth, newHeight);
+                        var tileBitmap = new WriteableBitmap (173, 173);
 
-                        toFirstClearedTile.Blit (new Rect (zeroX, 0, newWidth1, newHeight1), toResizedBitmap, drawTarget, WriteableBitmapExtensions.BlendMode.None);
+                        tileBitmap.Blit (new Rect (offsetX, 0, newWidth, newHeight), resizedBitmap, sourceRect, WriteableBitmapExtensions.BlendMode.None);
 
-                        var uri = SaveTileBitmap (toFirstClearedTile, fileName);
+                        var uri = SaveTileBitmap (tileBitmap, fileName);
 
                         if(completedHandler != null){
                             completedHandler(uri);
