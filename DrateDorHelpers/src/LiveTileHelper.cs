@@ -9,9 +9,9 @@ namespace DrateDor.Helpers {
     public static class LiveTileHelper {
         public static void UpdateLiveTile () {
             // The first active tile is the application tile; without one there is nothing to update.
-            var TileToFind = ShellTile.ActiveTiles.FirstOrDefault ();
+            var applicationTile = ShellTile.ActiveTiles.FirstOrDefault ();
 
-            if (TileToFind == null) {
+            if (applicationTile == null) {
                 return;
             }
             GalleryModel.Load (gallery => {
@@ -33,7 +33,7 @@ namespace DrateDor.Helpers {
                             BackBackgroundImage = new Uri (uri, UriKind.RelativeOrAbsolute),
                         };
 
-                        TileToFind.Update (tileData);
+                        applicationTile.Update (tileData);
                     }
                 }, (error) => {
                 });
